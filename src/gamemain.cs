@@ -529,9 +529,7 @@ public class gamemain : MonoBehaviour
                     else if(DateTime.Now.Hour>=11&&DateTime.Now.Hour<17)voice_number=4;
                     else voice_number=5;
                 }
-                // The two checks run in sequence, so a 3 turned into 4 or 5 by the first check can
-                // be remapped again by the second. This changes which clips each roll reaches.
-                if(voice_number==4)
+                else if(voice_number==4)
                 {
                     if(DateTime.Now.Hour>3&&DateTime.Now.Hour<11)voice_number=6;
                     else if(DateTime.Now.Hour>=11&&DateTime.Now.Hour<17)voice_number=7;
