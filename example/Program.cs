@@ -72,6 +72,11 @@ static class Program
             {
                 Console.WriteLine(Commands);
             }
+            catch (Exception e)
+            {
+                // As Unity's console does: a script's exception is logged and the game plays on.
+                Console.Error.WriteLine(e);
+            }
         }
         return 0;
     }

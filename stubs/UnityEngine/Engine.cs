@@ -106,7 +106,7 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            Send("Start", b => !b.started, b => b.started = true);
+            Send("Start");
             Send("Update");
             Send("OnAnimatorIK");
             Send("LateUpdate");
@@ -122,13 +122,16 @@ namespace UnityEngine
             return list;
         }
 
-        static void Send(string message, Func<MonoBehaviour, bool> when = null, Action<MonoBehaviour> after = null)
+        static void Send(string message)
         {
             foreach (var component in Active())
             {
                 if (!(component is MonoBehaviour behaviour) || !behaviour.gameObject.activeInHierarchy) continue;
-                if (when != null && !when(behaviour)) continue;
-                after?.Invoke(behaviour);
+                if (message == "Start")
+                {
+                    if (behaviour.started) continue;
+                    behaviour.started = true;
+                }
                 var type = behaviour.GetType();
                 if (!messages.TryGetValue((type, message), out var method))
                     messages[(type, message)] = method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
