@@ -32,7 +32,7 @@ static class Program
         while ((line = Console.ReadLine()) != null)
         {
             var word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            int needs = word.Length == 0 ? -1 : word[0] == "press" ? 2 : word[0] == "wait" || word[0] == "click" || word[0] == "state" ? 1 : 0;
+            int needs = word.Length == 0 ? -1 : word[0] switch { "press" => 2, "wait" or "click" or "state" => 1, _ => 0 };
             if (word.Length <= needs)
             {
                 if (needs >= 0) Console.WriteLine(Commands);
