@@ -47,13 +47,16 @@ static class Program
                         break;
                     case "press":
                         Input.Press(Number(word[1]), Number(word[2]));
+                        scene.Wait(Scene.Step);
                         break;
                     case "release":
                         Input.Release();
+                        scene.Wait(Scene.Step);
                         break;
                     case "click":
                         var refused = scene.Click(word[1], word.Length > 2 ? word[2] : null);
                         if (refused != null) Console.WriteLine(refused);
+                        scene.Wait(Scene.Step);
                         break;
                     case "state":
                         scene.animator.CrossFadeInFixedTime(word[1], 0.25f);

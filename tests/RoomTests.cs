@@ -223,6 +223,9 @@ public class SceneChangeTests : SceneTest
         bool[] Active() => room.gm.scenes.Select(s => s.activeSelf).ToArray();
         room.Click("scenechange", "2");
         Assert.Equal(new[] { false, false, true }, Active());
+        room.Click("scenechange", "1");
+        room.Wait(Scene.Step);
+        Assert.Equal(new[] { false, true, false }, Active());
 
         room.Click("scenechange", "0");
         room.Click("scenechange", "1");

@@ -37,10 +37,10 @@ namespace UnityEngine
 
         public bool isPlaying => playing;
 
-        /// <summary>Plays the clip from its start.</summary>
+        /// <summary>Plays the clip from its start; nothing while its object is hidden.</summary>
         public void Play()
         {
-            if (clip == null) return;
+            if (clip == null || !gameObject.activeInHierarchy) return;
             time = 0;
             playing = true;
             Engine.Show(gameObject, "plays " + clip.name);
