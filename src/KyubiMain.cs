@@ -52,6 +52,7 @@ public class KyubiMain : MonoBehaviour
     private float[] nextmouthclose;//口を閉じるかもしれないやつ
     private float tillnegoto;//ネガティブボイスまで何秒
     private float negototime;//ネガティブボイスカウント
+    private DateTime lasttalk;//最後にみぅートークを始めた時刻
     public AudioClip[] talks;//みぅー時のボイス
     public AudioClip[] negotos;//ネガティブボイス達
     public int nowtalk;//今のみぅートーク番号
@@ -79,9 +80,10 @@ public class KyubiMain : MonoBehaviour
         if (IsTalk == false)
         {
             // talkstart sets IsTalk, which keeps this check from running again until the sequence
-            // ends.
-            if (DateTime.Now.Minute == 0|| DateTime.Now.Minute == 30)
+            // ends. lasttalk keeps a sequence that ends within the same minute from starting again.
+            if ((DateTime.Now.Minute == 0|| DateTime.Now.Minute == 30) && (DateTime.Now - lasttalk).TotalMinutes >= 1)
             {
+                lasttalk = DateTime.Now;
                 talkstart();
             }
             // When idle with no voice playing, the face first switches to eye 8 with cheek shape 5

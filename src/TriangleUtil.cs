@@ -34,7 +34,7 @@ public static class TriangleUtil
     {
         // Swaps the first and third index of each triangle, reversing winding: (0,1,2) becomes
         // (2,1,0). Trailing indices that do not fill a whole triangle are dropped.
-        var it = src.GetEnumerator();
+        using var it = src.GetEnumerator();
         while (true)
         {
             if (!it.MoveNext()) yield break;

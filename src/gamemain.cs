@@ -179,6 +179,7 @@ public class gamemain : MonoBehaviour
 
         if(!hoge)
         {
+            kigae=false;//着替えボイス中に選んだシーンを優先
             // Target 1 does not switch at once: it plays voices[104] or [105] and leaves the
             // switch to Update.
             if(to==1)//着替えはボイス対応

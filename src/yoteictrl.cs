@@ -49,6 +49,7 @@ public class yoteictrl : MonoBehaviour
     public void yearchange(int i)
     {
         year = year + i;
+        day = Math.Min(day, DateTime.DaysInMonth(year, month));
         datehyoji();
     }
 
@@ -67,12 +68,13 @@ public class yoteictrl : MonoBehaviour
         {
             month = 1;
         }
+        day = Math.Min(day, DateTime.DaysInMonth(year, month));
         datehyoji();
     }
 
     /// <summary>
-    /// Wraps within the current month's length; day is not re-clamped when month or year changes,
-    /// so it can exceed that month's length.
+    /// Wraps within the current month's length; monthchange and yearchange bring the day down to
+    /// the new month's length.
     /// </summary>
     public void daychange(int i)
     {

@@ -187,13 +187,16 @@ public class AppointmentTests : SceneTest
     }
 
     [Fact]
-    public void The_date_picker_shows_today_wraps_month_and_day_and_submits_at_the_days_end()
+    public void The_date_picker_shows_today_wraps_month_and_day_keeps_the_day_in_the_month_and_submits_at_the_days_end()
     {
         var room = Started(50);
         room.Click("yoteigenerate");
         room.Click("yoteishosaicall");
         room.Wait(Scene.Step);
         Assert.Equal(DateTime.Now.ToString("yyyy年MM月dd日"), room.yotei.datetext.text);
+        (room.yotei.year, room.yotei.month, room.yotei.day) = (2028, 2, 29);
+        room.Click("yearchange", "1");
+        Assert.Equal((2029, 2, 28), (room.yotei.year, room.yotei.month, room.yotei.day));
 
         int year = room.yotei.year;
         room.yotei.month = 12;
@@ -205,6 +208,10 @@ public class AppointmentTests : SceneTest
         Assert.Equal(1, room.yotei.day);
         room.Click("daychange", "-1");
         Assert.Equal((12, 31), (room.yotei.month, room.yotei.day));
+        room.Click("monthchange", "-1");
+        Assert.Equal((11, 30), (room.yotei.month, room.yotei.day));
+        room.Click("monthchange", "1");
+        room.Click("daychange", "1");
 
         room.Click("submit");
         var date = new DateTime(year, 12, 31, 23, 59, 59);
