@@ -170,14 +170,14 @@ public class gamemain : MonoBehaviour
     public void scenechange(int to)
     {
         voicectrl.Stop();
-        bool hoge=false;
+        bool busy=false;
         for(int i=0;i<talk_dialog.Length;i++)
         {
-            if(talk_dialog[i].activeSelf)hoge=true;
+            if(talk_dialog[i].activeSelf)busy=true;
         }
-        if(yotei_dialog.activeSelf)hoge=true;
+        if(yotei_dialog.activeSelf)busy=true;
 
-        if(!hoge)
+        if(!busy)
         {
             kigae=false;//着替えボイス中に選んだシーンを優先
             // Target 1 does not switch at once: it plays voices[104] or [105] and leaves the
@@ -204,18 +204,18 @@ public class gamemain : MonoBehaviour
     /// </summary>
     public void yoteigenerate()
     {
-        bool hoge=false;
+        bool busy=false;
         //話しかけダイアログが出てたら生成しない。
         for(int i=0;i<talk_dialog.Length;i++)
         {
-            if(talk_dialog[i].activeSelf)hoge=true;
+            if(talk_dialog[i].activeSelf)busy=true;
         }
-        if(voicectrl.isPlaying)hoge=true;
+        if(voicectrl.isPlaying)busy=true;
 
 
-        if(yotei_dialog.activeSelf)hoge=true;
-        if(yotei_shosai.activeSelf)hoge=true;
-        if(!hoge)
+        if(yotei_dialog.activeSelf)busy=true;
+        if(yotei_shosai.activeSelf)busy=true;
+        if(!busy)
         {
             yotei_dialog.SetActive(true);
             // An encoded value of 100 or more means at least one full day remains. Dividing by 100
@@ -320,18 +320,18 @@ public class gamemain : MonoBehaviour
     /// </summary>
     public void talkgenerate()
     {
-        bool hoge=false;
+        bool busy=false;
         //予定ダイアログが出てたら生成しない。
         for(int i=0;i<talk_dialog.Length;i++)
         {
-            if(talk_dialog[i].activeSelf)hoge=true;
+            if(talk_dialog[i].activeSelf)busy=true;
         }
-        if(voicectrl.isPlaying)hoge=true;
+        if(voicectrl.isPlaying)busy=true;
 
-        if(yotei_dialog.activeSelf)hoge=true;
-        if(yotei_shosai.activeSelf)hoge=true;
+        if(yotei_dialog.activeSelf)busy=true;
+        if(yotei_shosai.activeSelf)busy=true;
 
-        if(!hoge)
+        if(!busy)
         {
             // 3 in the encoded form means three hours. Elapsed time at or above it counts as
             // overdue.
