@@ -88,7 +88,7 @@ public class gamemain : MonoBehaviour
                 // Decay is one point per tenth of the encoded span. For example, 4 days 6 hours
                 // gives 406, which takes away 40 points. The next line floors the result at 1, so
                 // the meter never reaches 0.
-                koukando-=(int)((float)(timespan_to_int(DateTime.Now,lastkidou))/10);
+                koukando-=timespan_to_int(DateTime.Now,lastkidou)/10;
                 if(koukando<=0)koukando=1;
                 PlayerPrefs.SetInt("koukando",koukando);
             }
