@@ -42,9 +42,9 @@ public static class TriangleUtil
             if (!it.MoveNext()) yield break;
             var i1 = it.Current;
             if (!it.MoveNext()) yield break;
-            var a = it.Current;
+            var i2 = it.Current;
 
-            yield return a;
+            yield return i2;
             yield return i1;
             yield return i0;
         }
