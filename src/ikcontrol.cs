@@ -112,28 +112,28 @@ public class ikcontrol : MonoBehaviour
     void OnAnimatorIK()
     {
         // animtime runs from 0 to 1 over half a second after IkSet changes lookmode. Body and head
-        // weights (0.2, 0.4) scale with it to fade in, or with 1-animtime to fade out.
+        // weights (lookbody, lookhead) scale with it to fade in, or with 1-animtime to fade out.
         if (animtime < 1)
         {
             animtime += Time.deltaTime*2;
             if (animtime > 1) { animtime = 1; }
             if (lookmode)
             {
-                animator.SetLookAtWeight(1, 0.2f* animtime, 0.4f* animtime, lookeye* animtime, clamp);
+                animator.SetLookAtWeight(1, lookbody * animtime, lookhead * animtime, lookeye* animtime, clamp);
                 // The later SetLookAtWeight call replaces the earlier one. When eye-only tracking
                 // was on before, the eyes stay at full weight while only body and head fade in.
                 if (beforemesen)
                 {
-                    animator.SetLookAtWeight(1, 0.2f * animtime, 0.4f * animtime, lookeye, clamp);
+                    animator.SetLookAtWeight(1, lookbody * animtime, lookhead * animtime, lookeye, clamp);
                 }
                 animator.SetLookAtPosition(lookat.position);
             }
             else
             {
-                animator.SetLookAtWeight(1, 0.2f*(1-animtime), 0.4f * (1-animtime), lookeye * (1 - animtime), clamp);
+                animator.SetLookAtWeight(1, lookbody *(1-animtime), lookhead * (1-animtime), lookeye * (1 - animtime), clamp);
                 if (mesen)
                 {
-                    animator.SetLookAtWeight(1, 0.2f * (1 - animtime), 0.4f * (1 - animtime), lookeye, clamp);
+                    animator.SetLookAtWeight(1, lookbody * (1 - animtime), lookhead * (1 - animtime), lookeye, clamp);
                 }
                 animator.SetLookAtPosition(lookat.position);
             }
@@ -142,7 +142,7 @@ public class ikcontrol : MonoBehaviour
         {
             if (lookmode)
             {
-                animator.SetLookAtWeight(1, 0.2f, 0.4f, lookeye, clamp);
+                animator.SetLookAtWeight(1, lookbody, lookhead, lookeye, clamp);
                 animator.SetLookAtPosition(lookat.position);
             }
             // This runs after the lookmode block, so with both flags set the eye-only weights win.
