@@ -500,13 +500,11 @@ public class KyubiMain : MonoBehaviour
     //ボリュームを返す処理
     private float GetLoudness()
     {
-        int sampleStart = 0;        // 中央から分析したい時は、QS/2して調整
-
         float[] sampleData = new float[256];    // データを格納する配列
         float sumVolume = 0f;
 
         // 指定した引数の分オーディオデータを取得
-        kyubivoice.GetOutputData(sampleData, sampleStart);
+        kyubivoice.GetOutputData(sampleData, 0);
 
         // This sums absolute values over 256 samples, so the result lies between 0 and 256. A
         // steady amplitude of 0.1 gives about 25.6.
